@@ -135,19 +135,19 @@ namespace PhoToSysCheck
 
                 // Distinct leaves exactly one entry when all ten agree. Any other count prints
                 // every differing version.
-                var QualVersions = versions.Distinct();
-                if (QualVersions.Count() != 1)
+                var distinctVersions = versions.Distinct();
+                if (distinctVersions.Count() != 1)
                 {
                     Console.WriteLine("Error. Inconsistent versions:");
-                    Console.WriteLine(string.Join("\n", QualVersions.ToArray())); 
+                    Console.WriteLine(string.Join("\n", distinctVersions.ToArray())); 
                     return;
                 }
 
-                Console.WriteLine(string.Format("Checking instances versions - ok. Found version - {0}", QualVersions.First()));
+                Console.WriteLine(string.Format("Checking instances versions - ok. Found version - {0}", distinctVersions.First()));
 
                 // Compares the shared component version with the first Application's version as
                 // plain text, so "17.0" and "17.0.0" would count as different.
-                if (QualVersions.First() != ps.Version.ToString())
+                if (distinctVersions.First() != ps.Version.ToString())
                 {
                     Console.WriteLine("Inconsistent version between app and components");
                     return;
