@@ -147,7 +147,7 @@ namespace PhoToSysCheck
 
                 // Compares the shared component version with the first Application's version as
                 // plain text, so "17.0" and "17.0.0" would count as different.
-                if (distinctVersions.First() != ps.Version.ToString())
+                if (distinctVersions.First() != ps.Version)
                 {
                     Console.WriteLine("Inconsistent version between app and components");
                     return;
